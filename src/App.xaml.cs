@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ReturnColors
+{
+    public partial class App : Application
+    {
+    }
+}
