@@ -122,8 +122,9 @@ namespace ReturnColors
             }
             catch (Exception ex)
             {
-                // A failed write is only logged, and the application still exits right after.
-                Console.WriteLine("Une erreur s'est produite : " + ex.Message);
+                // A failed write is shown, and the window stays open with the colour still selected.
+                MessageBox.Show("Une erreur s'est produite : " + ex.Message);
+                return;
             }
 
             // Fermer l'application
@@ -147,11 +148,14 @@ namespace ReturnColors
             NativeMethods.ReleaseDC(IntPtr.Zero, hDesktopDC);
             NativeMethods.DeleteDC(hCaptureDC);
 
-            return Imaging.CreateBitmapSourceFromHBitmap(
+            // The bitmap source holds its own copy of the pixels, so the GDI bitmap is deleted after.
+            InteropBitmap interopBitmap = Imaging.CreateBitmapSourceFromHBitmap(
                 hCaptureBitmap,
                 IntPtr.Zero,
                 Int32Rect.Empty,
                 BitmapSizeOptions.FromEmptyOptions()) as InteropBitmap;
+            NativeMethods.DeleteObject(hCaptureBitmap);
+            return interopBitmap;
         }
     }
     internal static class NativeMethods
@@ -178,5 +182,8 @@ namespace ReturnColors
 
         [DllImport("gdi32.dll")]
         public static extern bool DeleteDC(IntPtr hdc);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
     }
 }
