@@ -21,7 +21,7 @@ namespace ReturnColors
         {
             InitializeComponent();
             // The grid stays hidden until the first capture fills it.
-            WrapPanelName.Visibility = Visibility.Hidden;
+            SquareGrid.Visibility = Visibility.Hidden;
 
         }
         public void AddPixel(string hexcolor, int x , int y)
@@ -53,8 +53,8 @@ namespace ReturnColors
             // The lambda keeps this square's own hexcolor, so each click reports the colour of the
             // square clicked.
             square.PreviewMouseLeftButtonDown += (sender, e) => MenuItem_Click(sender, e, hexcolor);
-            // Ajouter le carré au WrapPanel
-            this.WrapPanelName.Children.Add(square);
+            // Ajouter le carré à la grille
+            this.SquareGrid.Children.Add(square);
         }
 
 
@@ -100,7 +100,7 @@ namespace ReturnColors
             // smaller capture would make the loops read past pixelData.
             InteropBitmap interopBitmap = CaptureScreen(302, 302, 71, 21);
             ShowRectanglePixelsColor(interopBitmap);
-            WrapPanelName.Visibility = Visibility .Visible ;
+            SquareGrid.Visibility = Visibility .Visible ;
         }
         private void ShowGridPixel(object sender, MouseEventArgs e)
         {
