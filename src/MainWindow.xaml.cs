@@ -52,13 +52,13 @@ namespace ReturnColors
 
             // The lambda keeps this square's own hexcolor, so each click reports the colour of the
             // square clicked.
-            square.PreviewMouseLeftButtonDown += (sender, e) => MenuItem_Click(sender, e, hexcolor);
+            square.PreviewMouseLeftButtonDown += (sender, e) => Square_Click(sender, e, hexcolor);
             // Ajouter le carré à la grille
             this.SquareGrid.Children.Add(square);
         }
 
 
-        private void MenuItem_Click(object sender, MouseButtonEventArgs e, string hexcolor)
+        private void Square_Click(object sender, MouseButtonEventArgs e, string hexcolor)
         {
             // This text is what OK writes to the file.
             this.HexColor.Text = hexcolor;
