@@ -94,7 +94,7 @@ namespace ReturnColors
                 }
             }
         }
-        public void  INIT()
+        public void  CaptureAndShowPixels()
         {
             // The 71x21 size must match rectWidth and rectHeight in ShowRectanglePixelsColor. A
             // smaller capture would make the loops read past pixelData.
@@ -104,7 +104,7 @@ namespace ReturnColors
         }
         private void ShowGridPixel(object sender, MouseEventArgs e)
         {
-            INIT();
+            CaptureAndShowPixels();
 
         }
 
