@@ -87,9 +87,8 @@ namespace ReturnColors
                     byte r = pixelData[pixelIndex + 2];
                     byte g = pixelData[pixelIndex + 1];
                     byte b = pixelData[pixelIndex + 0];
-                    Color pixelColor = Color.FromArgb(pixelData[pixelIndex + 3], r, g, b);
                     // Alpha is dropped, so the code is always #RRGGBB.
-                    string hexColor = $"{pixelColor.R:X2}{pixelColor.G:X2}{pixelColor.B:X2}";
+                    string hexColor = $"{r:X2}{g:X2}{b:X2}";
                     AddPixel("#" + hexColor, x, y);
                 }
             }
